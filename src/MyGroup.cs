@@ -1,0 +1,6 @@
+namespace RegexTester
+{
+    public class MyGroup
+    {
+    }
+}
