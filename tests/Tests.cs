@@ -24,7 +24,7 @@ namespace RegexTester.Tests
                     var buffer = new byte[4096];
                     var text = "";
                     while (!text.Contains("\r\n\r\n")) text += Encoding.ASCII.GetString(buffer, 0, stream.Read(buffer));
-                    lock (requests) requests.Add(text);
+                    requests.Add(text);
                     stream.Write(Encoding.ASCII.GetBytes(head + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
                     stream.Write(body);
                 }
