@@ -101,8 +101,9 @@ namespace RegexTester
                 }
 
                 // Retries recursively with the cookies held at the time of failure, after
-                // resources are released in finally; at most three extra attempts.
+                // resources are released in finally; at most three extra attempts per call.
                 if (tryAgain) RetorHtml = GetPage(Url, cookieCollection);
+                else _countRetry = 0;
             }
             else
             {
