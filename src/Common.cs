@@ -101,7 +101,7 @@ namespace RegexTester
                 }
 
                 // Retries recursively with the cookies held at the time of failure, after
-                // resources are released in finally; at most three extra attempts per call.
+                // resources are released in finally; at most three extra attempts.
                 if (tryAgain) RetorHtml = GetPage(Url, cookieCollection);
                 else _countRetry = 0;
             }
